@@ -92,7 +92,6 @@ namespace Garretor.DataLinkBus.Core
             // The flow group is static and is created once, so later calls add to the same group.
             if (DataFlowFactory == null) DataFlowFactory = new DataFlowGroupBase();
             string masterIp = string.Empty;
-            string slaveIp = string.Empty;
             string groupName = currentNodeConfig.Group;
             NodeID = currentNodeConfig.NodeId;
             // Walks the whole list so neighbours follow list order, not NodeId order.
@@ -117,6 +116,7 @@ namespace Garretor.DataLinkBus.Core
                         masterIp = _config.Nodes[index - 1].IP;
                     }
                 }
+                string slaveIp = string.Empty;
                 if (index < _config.Nodes.Count - 1)
                 {
                     if (!string.IsNullOrWhiteSpace(_config.Nodes[index + 1].Group))

@@ -70,12 +70,13 @@ namespace Garretor.DataLinkBus.Tests
                 Nodes = new List<NodeInfo>
                 {
                     new NodeInfo { NodeId = 5, Name = "A", IP = "127.0.0.11" },
-                    new NodeInfo { NodeId = 2, Name = "G1", IP = "127.0.0.12", Group = "g" },
-                    new NodeInfo { NodeId = 3, Name = "G2", Group = "g" },
                     new NodeInfo { NodeId = 1, Name = "B", IP = "127.0.0.13" },
+                    new NodeInfo { NodeId = 3, Name = "G2", Group = "g" },
+                    new NodeInfo { NodeId = 2, Name = "G1", IP = "127.0.0.12", Group = "g" },
                 },
             };
-            foreach (var nodeId in new[] { 5, 2, 1 }) Bus(config, nodeId).InitDataFlow();
+            // G2 and G1, then A and B: the group's last member G1 ends the list and sends nothing.
+            foreach (var nodeId in new[] { 2, 5, 1 }) Bus(config, nodeId).InitDataFlow();
             var flows = Enumerable.Range(0, 4).Select(i => DataBus.DataFlowFactory[i]).ToList();
             var received = new string[4];
             for (int i = 0; i < 4; i++)
@@ -84,9 +85,10 @@ namespace Garretor.DataLinkBus.Tests
                 flows[i].Received += data => received[index] = Encoding.UTF8.GetString(data);
             }
 
-            for (int i = 0; i < 3; i++) flows[i].Send(Encoding.UTF8.GetBytes("to " + (i + 1)));
+            for (int i = 0; i < 4; i++) flows[i].Send(Encoding.UTF8.GetBytes("from " + i));
 
-            WaitFor(() => received[1] == "to 1" && received[2] == "to 2" && received[3] == "to 3");
+            WaitFor(() => received[1] == "from 0" && received[3] == "from 2" && received[0] == "from 3");
+            Assert.Null(received[2]);
         }
     }
 }
